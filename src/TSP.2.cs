@@ -536,7 +536,6 @@ namespace TravelingSalesManWindow {
 				Console.Out.WriteLine(e.ToString());
 			}
 			Console.WriteLine("main Finished");
-			Console.ReadLine();
 		}
 	}
 
