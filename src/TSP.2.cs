@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections;
+using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -339,9 +340,8 @@ namespace TravelingSalesManWindow {
 		}
 
 		private int selectLoser() {
-			// Math.Min caps the tournament at two tours, and with fewer than 20 tours the floor
-			// gives 0 or 1. With 0 the array is empty and index 0 is returned anyway.
-			int many = (int)Math.Min(Math.Floor(population.Count*COMPETING_PART/100.0),2);
+			// At least two tours are sampled, as in selectCrossOvers.
+			int many = (int)Math.Max(Math.Floor(population.Count*COMPETING_PART/100.0),2);
 			Individual[] inds = getIndividuals(many);
 			int loserIndex = 0;
 			for (int i = 1; i < inds.Length ; i++) {
@@ -349,9 +349,8 @@ namespace TravelingSalesManWindow {
 					loserIndex	= i;
 				}
 			}
-			// The returned index points into the random sample, not into population, so RemoveAt
-			// drops whichever tour sits at position 0 or 1 of population.
-			return loserIndex;
+			// The index of the worst sampled tour in population, for RemoveAt.
+			return population.IndexOf(inds[loserIndex]);
 		}
 
 		private Individual[] getIndividuals(int num) {
@@ -477,17 +476,17 @@ namespace TravelingSalesManWindow {
 						toParseY = tokens[j];
 					}
 					if( (toParseNo=="0") || (toParseNo=="EOF") ) break;
-					// Decimal points become commas, so double.Parse relies on a culture that uses
-					// a comma separator; the fraction is then truncated to an int.
-					if (toParseX.Contains(".") ) {
-						toParseX = toParseX.Replace('.',',');
-						toParseY = toParseY.Replace(".",",");
+					// Decimal commas become points, and double.Parse reads them in the invariant
+					// culture on every machine; the fraction is then truncated to an int.
+					if (toParseX.Contains(",") ) {
+						toParseX = toParseX.Replace(',','.');
+						toParseY = toParseY.Replace(",",".");
 					}
 					City onlyCity;
-					if (toParseX.Contains(",") ){
+					if (toParseX.Contains(".") ){
 						int intNo = int.Parse(toParseNo.Trim());				
-						double doubleX = double.Parse(toParseX.Trim());				
-						double doubleY = double.Parse(toParseY.Trim());				
+						double doubleX = double.Parse(toParseX.Trim(), CultureInfo.InvariantCulture);				
+						double doubleY = double.Parse(toParseY.Trim(), CultureInfo.InvariantCulture);				
 						onlyCity = new City( intNo, (int)doubleX,(int)doubleY );
 					}else{
 						int intNo = int.Parse(toParseNo.Trim());			
@@ -526,7 +525,7 @@ namespace TravelingSalesManWindow {
 
 				int intmutationProb = int.Parse(args[3]);
 				double mutationProb = intmutationProb;
-				tsp = new TSP(cities, int.Parse(args[1]), int.Parse(args[2]), mutationProb / 1000000.0);
+				tsp = new TSP(cities, int.Parse(args[1]), int.Parse(args[2]), mutationProb / 1000.0);
 				try	{
 					System.Threading.Thread.Sleep(new TimeSpan(10000000));
 				}catch (Exception e){

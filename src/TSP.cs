@@ -163,15 +163,16 @@ namespace TravelingSalesManWindow
 		{
 			int temp = (int) (SupportClass.Random.NextDouble() * division.Count);
 			Compositepart composite = (Compositepart) division[temp];
-			// Only the mutated segment is recomputed. Its old value is taken away and its new
-			// value is added.
-			value_Renamed -= composite.Value;
 			composite.mutate();
-			value_Renamed += composite.Value;
+			// A swap of a segment's first or last entry also changes the edge that the segment
+			// after it counts, or the closing edge of the last one, so every segment is recomputed.
+			for (int i = 0; i < division.Count; i++)
+				((Compositepart) division[i]).computeValue();
+			computeValue();
 			// Splits into about 1.5 times as many segments (2 becomes 3, 3 becomes 5) only while
-			// segments stay above limit entries. It also requires the value to be below 999/10000
+			// segments stay above limit entries. It also requires the value to be below 999/1000
 			// of its value at the last split.
-			if (body.Length > limit * division.Count && value_Renamed < valueAtLastDivision * DIVISION_LIMIT / 10000.0)
+			if (body.Length > limit * division.Count && value_Renamed < valueAtLastDivision * DIVISION_LIMIT / 1000.0)
 			{
 				divide((int) (division.Count * 1.5 + 0.5));
 				Console.Out.WriteLine(division.Count);
