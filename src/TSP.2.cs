@@ -78,6 +78,7 @@ namespace TravelingSalesManWindow {
 				bestSoFarInd = new Individual(br, indSize,creator);
 				for (int i=0; i < popSize; i++)
 					population.Add(new Individual(br, indSize, creator));
+				br.Close();
 
 				this.bestVal = bestSoFarInd.Value;
 			}catch (Exception e) {
@@ -193,6 +194,8 @@ namespace TravelingSalesManWindow {
 			mutate();
 			compete();
 			iterIndex++;
+			if (iterIndex % NUM_OF_ITER == 0)
+				store();
 			if (setRunning){
 				setRunning = false;
 				form2.Running = true;
@@ -270,6 +273,7 @@ namespace TravelingSalesManWindow {
 				bestSoFarInd.store(bw);
 				for (int i = 0; i < population.Count; ++i)
 					((Individual)population[i]).store(bw);
+				bw.Close();
 			}catch (Exception e) {
 				Console.Out.WriteLine(e.ToString());
 			}
@@ -397,6 +401,17 @@ namespace TravelingSalesManWindow {
 				return null;
 			}
 		}
+		/** Widens the drawing's city bounds to take in the city */
+		private static void setCitySize(City onlyCity) {
+			if (TSPGraphic.maxCitysizeX < onlyCity.x)
+				TSPGraphic.maxCitysizeX = onlyCity.x;
+			if (TSPGraphic.maxCitysizeY < onlyCity.y)
+				TSPGraphic.maxCitysizeY = onlyCity.y;
+			if( TSPGraphic.minCitysizeX > onlyCity.x)
+				TSPGraphic.minCitysizeX = onlyCity.x;
+			if( TSPGraphic.minCitysizeY > onlyCity.y)
+				TSPGraphic.minCitysizeY = onlyCity.y;
+		}
 	//==============================================================================
 	// MAIN
 		[STAThread]
@@ -405,20 +420,20 @@ namespace TravelingSalesManWindow {
 			form1 = form;
 			if (args.Length == 1 ) {
 				int mutPromile = int.Parse(args[0]);
-				// In this restore mode the value is per mille, so 5 gives 0.005. In the
-				// four-argument mode it is divided by 1,000,000, so 5 gives 0.000005.
+				// The value is per mille, so 5 gives 0.005, as in the four-argument mode.
 				double mutationProb = mutPromile / 1000.0;
-				TSP tsp = new TSP( mutationProb);
+				tsp = new TSP( mutationProb);
+				// The drawing's bounds come from the restored cities, as from a city file.
+				TSPGraphic.maxCitysizeY = TSPGraphic.maxCitysizeX = 0;
+				if (tsp.Best != null)
+					foreach (City onlyCity in tsp.Best.Body)
+						setCitySize(onlyCity);
 				try	{
 					// 10,000,000 ticks is a one-second pause before the thread starts.
 					System.Threading.Thread.Sleep(new TimeSpan(10000000));
 				}catch (Exception e){
       		     Console.WriteLine("Exception {0}" , e.Message.GetTypeCode());
 				}
-				tspThread = new SupportClass.ThreadClass(new ThreadStart(tsp.Run));
-				// -6 is not a named ThreadPriority value, unlike the Lowest used in StartThread.
-				tspThread.Priority =(ThreadPriority)(-6);
-				tspThread.Start();
 				return;
 			}
 			else if (args.Length != 4) {
@@ -509,14 +524,7 @@ namespace TravelingSalesManWindow {
 					if (repeatCity)
 						continue;
 					vec.Add(onlyCity);
-					if (TSPGraphic.maxCitysizeX < onlyCity.x)
-						TSPGraphic.maxCitysizeX = onlyCity.x;
-					if (TSPGraphic.maxCitysizeY < onlyCity.y)
-						TSPGraphic.maxCitysizeY = onlyCity.y;
-					if( TSPGraphic.minCitysizeX > onlyCity.x)
-						TSPGraphic.minCitysizeX = onlyCity.x;
-					if( TSPGraphic.minCitysizeY > onlyCity.y)
-						TSPGraphic.minCitysizeY = onlyCity.y;
+					setCitySize(onlyCity);
 				}
 				cities = new City[vec.Count];
 				vec.CopyTo(cities);

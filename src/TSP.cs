@@ -346,11 +346,12 @@ namespace TravelingSalesManWindow
 		  }
 
 		/// <summary>
-		/// Only the coordinates are stored, so no stays 0 after a reload.
+		/// Reads the coordinates and the number in the order store writes them.
 		/// </summary>
 		public City(BinaryReader din) {
 			x = din.ReadInt32();
 			y = din.ReadInt32();
+			no = din.ReadInt32();
 		}
 		
 	   
@@ -376,6 +377,7 @@ namespace TravelingSalesManWindow
 		public override void store(BinaryWriter dout) {
 			dout.Write(x);
 			dout.Write(y);
+			dout.Write(no);
 			
 		}
 
