@@ -113,6 +113,7 @@ public class Form1Tests
             File.WriteAllText(file, "1 99.5 36.25\n2 10.0 20.75\n3 50.9 80.1\nEOF\n");
             form.textBoxFile.Text = file;
             form.buttonStart.PerformClick();
+            File.Delete(file);
 
             Assert.Equal(3, TSP.cities.Length);
             Assert.Equal(99, TSP.cities[0].x);
