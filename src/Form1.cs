@@ -91,7 +91,7 @@ namespace TravelingSalesManWindow
 
         /// <summary>
         /// StartComputing prints its errors and then leaves TSP.tsp null, or without a
-        /// population when population.txt can't be read: then no window opens.
+        /// best tour when population.txt can't be read in full: then no window opens.
         /// </summary>
         private void startRun(string[] args)
         {

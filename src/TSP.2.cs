@@ -62,13 +62,14 @@ namespace TravelingSalesManWindow {
 		/// <summary>
 		/// Restores a run from TSPstore in the layout store() writes: iteration, mutation
 		/// probability, population size, tour length, the best tour, then every tour. On a read
-		/// error the population may be partly filled or null.
+		/// error Best is null, so no run starts.
 		/// </summary>
 		public TSP( double mutationProb)
 		{
+			BinaryReader br = null;
 			try {
 				FileStream fs1 = new FileStream( TSPstore, FileMode.Open, FileAccess.Read );
-				BinaryReader br = new BinaryReader( fs1 );
+				br = new BinaryReader( fs1 );
 				this.population =  ArrayList.Synchronized(new ArrayList(10));
 				this.iterIndex = br.ReadInt32();
 				this.mutationProb = br.ReadDouble();
@@ -78,11 +79,14 @@ namespace TravelingSalesManWindow {
 				bestSoFarInd = new Individual(br, indSize,creator);
 				for (int i=0; i < popSize; i++)
 					population.Add(new Individual(br, indSize, creator));
-				br.Close();
 
 				this.bestVal = bestSoFarInd.Value;
 			}catch (Exception e) {
 				Console.Out.WriteLine(e.ToString());
+				bestSoFarInd = null;
+			}finally {
+				if (br != null)
+					br.Close();
 			}
 			// A positive argument overrides the stored probability; 0 or less keeps the stored
 			// value.
@@ -442,9 +446,9 @@ namespace TravelingSalesManWindow {
 			}
 
 			string filen = args[0];
+			StreamReader sr = null;
 			try {
 				FileStream fs;
-				StreamReader sr;
 				fs = new FileStream(filen, FileMode.Open, FileAccess.Read);
 				sr = new StreamReader(fs);
 
@@ -493,12 +497,12 @@ namespace TravelingSalesManWindow {
 					if( (toParseNo=="0") || (toParseNo=="EOF") ) break;
 					// Decimal commas become points, and double.Parse reads them in the invariant
 					// culture on every machine; the fraction is then truncated to an int.
-					if (toParseX.Contains(",") ) {
+					if (toParseX.Contains(",") || toParseY.Contains(",")) {
 						toParseX = toParseX.Replace(',','.');
 						toParseY = toParseY.Replace(",",".");
 					}
 					City onlyCity;
-					if (toParseX.Contains(".") ){
+					if (toParseX.Contains(".") || toParseY.Contains(".")){
 						int intNo = int.Parse(toParseNo.Trim());				
 						double doubleX = double.Parse(toParseX.Trim(), CultureInfo.InvariantCulture);				
 						double doubleY = double.Parse(toParseY.Trim(), CultureInfo.InvariantCulture);				
@@ -541,6 +545,9 @@ namespace TravelingSalesManWindow {
 				}
 			} catch (Exception e) {
 				Console.Out.WriteLine(e.ToString());
+			}finally {
+				if (sr != null)
+					sr.Close();
 			}
 			Console.WriteLine("main Finished");
 		}
