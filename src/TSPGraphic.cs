@@ -31,6 +31,7 @@ namespace TravelingSalesManWindow
 
 		private float minCitysizeXf, minCitysizeYf, CitysizeXdiff, CitysizeYdiff, Citysizediff;
 		private bool mouseDown;
+		private bool resizing;
 
 		/// <summary>
 		/// Required designer variable.
@@ -119,10 +120,6 @@ namespace TravelingSalesManWindow
 				Citysizediff = CitysizeYdiff;
 						
 			multplySizef = sizeW / Citysizediff;
-			if(minCitysizeXf <= 1.0f)
-				minCitysizeXf =  Math.Abs(minCitysizeXf);
-			if(minCitysizeYf <= 1.0f)
-				minCitysizeYf = Math.Abs(minCitysizeYf);
 			System.Console.WriteLine("multplySizef= "+ multplySizef);
 
 		}
@@ -152,8 +149,8 @@ namespace TravelingSalesManWindow
               System.Drawing.SolidBrush drawBrushGreen = new System.Drawing.SolidBrush(System.Drawing.Color.Green);
               System.Drawing.SolidBrush drawBrushRed = new System.Drawing.SolidBrush(System.Drawing.Color.Red);
 
-              // Must run before the pens are used, because the end of this method disposes the red
-              // and yellow pens from the previous call.
+              // Must run before the pens are used, because the end of this method disposes the pens
+              // from the previous call.
               InitDrawing();
               System.Drawing.Color myColor0 = System.Drawing.Color.Black;
 
@@ -233,6 +230,12 @@ namespace TravelingSalesManWindow
 
               myPenRed.Dispose();
               myPenYellow.Dispose();
+              myPenGreen.Dispose();
+              myPenBlue.Dispose();
+              drawFont.Dispose();
+              drawBrush.Dispose();
+              drawBrushGreen.Dispose();
+              drawBrushRed.Dispose();
 
               formGraphics.Dispose();
               // Signals that this draw has finished.
@@ -255,6 +258,7 @@ namespace TravelingSalesManWindow
       {		  
 		sizeX = this.Size.Width;
 		sizeY = this.Size.Height;
+		resizing = false;
 
 		bool handleOverFlow = false;
 		if(sizeX < 300)
@@ -289,7 +293,8 @@ namespace TravelingSalesManWindow
 		}
 
 		/// <summary>
-		/// Pauses on Move and resumes on LocationChanged, so the search does not run during a move.
+		/// Pauses on Move and resumes on LocationChanged. Between ResizeBegin and ResizeEnd, which
+		/// bracket a drag, only ResizeEnd resumes, so the search does not run during a move.
 		/// </summary>
 		private void GraphicMoved(object sender, System.EventArgs e)
 		{
@@ -298,11 +303,13 @@ namespace TravelingSalesManWindow
 
 		private void LocationChanged1(object sender, System.EventArgs e)
 		{
-			TravelingSalesManWindow.TSP.PauseFunc(false);
+			if (!resizing)
+				TravelingSalesManWindow.TSP.PauseFunc(false);
 		}
 
 		private void TSPGraphic_ResizeBegin(object sender, System.EventArgs e)
 		{
+			resizing = true;
 			TravelingSalesManWindow.TSP.PauseFunc(true);
 		}
 

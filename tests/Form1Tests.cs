@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using TravelingSalesManWindow;
 using Xunit;
@@ -105,12 +106,12 @@ public class Form1Tests
     }
 
     [Fact]
-    public void Start_ReadsDecimalCoordinatesOnEveryMachine()
+    public void Start_ReadsDecimalCoordinatesOnEveryMachineAndDrawsNegativeOnesInTheWindow()
     {
         WithMainWindow(form =>
         {
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, "1 99.5 36.25\n2 10.0 20.75\n3 50.9 80.1\nEOF\n");
+            File.WriteAllText(file, "1 99.5 36.25\n2 -10.0 20.75\n3 50.9 80.1\nEOF\n");
             form.textBoxFile.Text = file;
             form.buttonStart.PerformClick();
             File.Delete(file);
@@ -119,6 +120,14 @@ public class Form1Tests
             Assert.Equal(99, TSP.cities[0].x);
             Assert.Equal(36, TSP.cities[0].y);
             Assert.Equal(20, TSP.cities[1].y);
+
+            // Where DrawCities puts each city, from the scale and offsets the drawing set up.
+            float Field(string name) => (float)typeof(TSPGraphic).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TSP.graphic);
+            foreach (City city in TSP.cities)
+            {
+                Assert.InRange((city.x - Field("minCitysizeXf")) * Field("multplySizef") + Field("offs"), 0, TSP.graphic.ClientSize.Width);
+                Assert.InRange((city.y - Field("minCitysizeYf")) * Field("multplySizef") + Field("offs"), 0, TSP.graphic.ClientSize.Height);
+            }
         });
     }
 
@@ -243,7 +252,7 @@ public class Form1Tests
     }
 
     [Fact]
-    public void Restore_WithoutPopulationFile_OpensNoWindow()
+    public void Restore_WithoutWholePopulationFile_OpensNoWindow()
     {
         WithMainWindow(form =>
         {
@@ -253,6 +262,24 @@ public class Form1Tests
             Assert.Null(TSP.tsp.Best);
             Assert.Single(Application.OpenForms.Cast<Form>());
             Assert.True(form.buttonStart.Visible && form.buttonRestore.Visible);
+
+            // A file cut off after the best tour and one of its 50 tours.
+            Bodypart[] body = { new City(1, 0, 0), new City(2, 30, 40), new City(3, 60, 0) };
+            using (BinaryWriter bw = new BinaryWriter(File.Create("population.txt")))
+            {
+                bw.Write(0);
+                bw.Write(0.01);
+                bw.Write(50);
+                bw.Write(body.Length);
+                new Individual(body, 1).store(bw);
+                new Individual(body, 1).store(bw);
+            }
+            form.buttonRestore.PerformClick();
+            File.Delete("population.txt");
+
+            Assert.Null(TSP.tsp.Best);
+            Assert.Single(Application.OpenForms.Cast<Form>());
+            Assert.Equal("No run started: see the console", Lines(form.ConsoleListBox).Last());
         });
     }
 }
