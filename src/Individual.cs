@@ -27,13 +27,13 @@ namespace TravelingSalesManWindow
 		  internal int limit;
 
 
-		  internal double value_Renamed;
+		  internal double value;
 
 		  public virtual double Value
 		  {
 			  get 
 			  {
-				  return this.value_Renamed;
+				  return this.value;
 			  }
 			
 		  }
@@ -62,10 +62,10 @@ namespace TravelingSalesManWindow
 		/// divide overwrites it.
 		/// </summary>
 		public Individual(BinaryReader din, int length, BodypartCreator creator) {
-			int x = din.ReadInt32();
+			int vAtLast = din.ReadInt32();
 			this.limit = din.ReadInt32();
 			int div = din.ReadInt32();
-			Console.Out.WriteLine("vAtLast " + x + "  limit " + limit + "  size " + div);
+			Console.Out.WriteLine("vAtLast " + vAtLast + "  limit " + limit + "  size " + div);
 			
 			int b = 0;
 			this.body = new Bodypart[length];
@@ -75,7 +75,7 @@ namespace TravelingSalesManWindow
 			
 			Console.Out.WriteLine(b);
 			divide(div);
-			valueAtLastDivision = x;
+			valueAtLastDivision = vAtLast;
 		}
 		
 		
@@ -107,7 +107,7 @@ namespace TravelingSalesManWindow
 			}
 			division.Add(new Compositepart(end + 1, body.Length - 1, body));
 			computeValue();
-			valueAtLastDivision = (int) value_Renamed;
+			valueAtLastDivision = (int) value;
 		}
 		
 		public virtual Individual[] crossOver(Individual ind)
@@ -172,7 +172,7 @@ namespace TravelingSalesManWindow
 			// Splits into about 1.5 times as many segments (2 becomes 3, 3 becomes 5) only while
 			// segments stay above limit entries. It also requires the value to be below 999/1000
 			// of its value at the last split.
-			if (body.Length > limit * division.Count && value_Renamed < valueAtLastDivision * DIVISION_LIMIT / 1000.0)
+			if (body.Length > limit * division.Count && value < valueAtLastDivision * DIVISION_LIMIT / 1000.0)
 			{
 				divide((int) (division.Count * 1.5 + 0.5));
 				Console.Out.WriteLine(division.Count);
@@ -202,12 +202,12 @@ namespace TravelingSalesManWindow
 		
 		public virtual void  computeValue()
 		{
-			double val_Renamed = 0;
+			double val = 0;
 			for (int i = 0; i < division.Count; i++)
 			{
-				val_Renamed += ((Compositepart) division[i]).Value;
+				val += ((Compositepart) division[i]).Value;
 			}
-			this.value_Renamed = val_Renamed;
+			this.value = val;
 		}
 		
 		public override System.String ToString()
@@ -235,7 +235,7 @@ namespace TravelingSalesManWindow
 		 {
 			 get 
 			 {
-				 return this.value_Renamed;
+				 return this.value;
 			 }
 			
 		 }
@@ -243,7 +243,7 @@ namespace TravelingSalesManWindow
 		 internal Bodypart[] body;
 		 internal int first;
 		 internal int last;
-		 internal double value_Renamed;
+		 internal double value;
 		 
 		 public Compositepart(int first, int last, Bodypart[] body){
 				 this.first = first;
@@ -265,18 +265,18 @@ namespace TravelingSalesManWindow
 		 /// </summary>
 		 public virtual void computeValue()
 		 {
-			 double val_Renamed = 0;
+			 double val = 0;
 			 
 			 int start=first;
 			 if(start>0)
 				 --start;
 			 for (int j = start + 1; j <= last; j++)
 			 {
-				 val_Renamed += body[j - 1].valueComparedTo(body[j]);
+				 val += body[j - 1].valueComparedTo(body[j]);
 			 }
 			 if (last == body.Length - 1)
-				 val_Renamed += body[last].valueComparedTo(body[0]);
-			 value_Renamed = val_Renamed;
+				 val += body[last].valueComparedTo(body[0]);
+			 value = val;
 		 }
 		 
 		 public virtual void  mutate()

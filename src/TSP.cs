@@ -239,18 +239,18 @@ namespace TravelingSalesManWindow {
 
 
 //										vykreslit cestu	
-			City firstCity = (City)bestSoFarInd.body[0];
-			Individual offspring =(Individual)population[0];
-			int lowerBound = offspring.Body.Length;
+			City city = (City)bestSoFarInd.body[0];
+			Individual firstInd =(Individual)population[0];
+			int numOfCities = firstInd.Body.Length;
 			String shout=null;
 
-			City[] tmpCityArray = new City[lowerBound];
+			City[] tmpCityArray = new City[numOfCities];
 			Console.Write("cityno: ");
 			shout = "cityno: ";
-			for (int j = 0; j < lowerBound; j++ )	{
-				firstCity = (City)bestSoFarInd.body[j];
-				Console.Write(" {0}",firstCity.no);
-				shout += "  "+ firstCity.no;
+			for (int j = 0; j < numOfCities; j++ )	{
+				city = (City)bestSoFarInd.body[j];
+				Console.Write(" {0}",city.no);
+				shout += "  "+ city.no;
 				tmpCityArray[j] = (City)bestSoFarInd.body[j];
 			}
 			Console.WriteLine();

@@ -142,7 +142,7 @@ namespace TravelingSalesManWindow
 		/// </summary>
 		private void DrawCities(City[] cities) {
               string sList;
-              float municipal = 10;
+              float cityDiameter = 10;
               formGraphics = CreateGraphics();
               System.Drawing.Font drawFont = new System.Drawing.Font("Courier New", 10, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
               System.Drawing.SolidBrush drawBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
@@ -198,11 +198,11 @@ namespace TravelingSalesManWindow
                           if (i == maxlength)
                               j = 0;
 
-                          formGraphics.DrawEllipse(myPenRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs - municipal / 2, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs - municipal / 2, municipal, municipal);
+                          formGraphics.DrawEllipse(myPenRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs - cityDiameter / 2, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs - cityDiameter / 2, cityDiameter, cityDiameter);
                           formGraphics.DrawLine(myPenAnyColour, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs, ((float)cities[j].x - minCitysizeXf) * multplySizef + offs, ((float)cities[j].y - minCitysizeYf) * multplySizef + offs);
 
                           sList = cities[i].no.ToString();
-                          formGraphics.DrawString(sList, drawFont, drawBrushRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + municipal, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
+                          formGraphics.DrawString(sList, drawFont, drawBrushRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
 
 
                           sList = null;
@@ -214,7 +214,7 @@ namespace TravelingSalesManWindow
                               multi = 3;
 
 
-                          formGraphics.DrawString(sList, drawFont, drawBrush, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + municipal * multi, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
+                          formGraphics.DrawString(sList, drawFont, drawBrush, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter * multi, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
 
                       }
 
