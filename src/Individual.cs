@@ -119,8 +119,8 @@ namespace TravelingSalesManWindow
 			// to the first child and the rest goes to the second child.
 			int from = (int) System.Math.Round(SupportClass.Random.NextDouble() * body.Length);
 			int to = (int) System.Math.Round(SupportClass.Random.NextDouble() * body.Length);
-			int smallest = (int) System.Math.Min(from, to);
-			int largest = (int) System.Math.Max(from, to);
+			int smallest = System.Math.Min(from, to);
+			int largest = System.Math.Max(from, to);
 			int i = 0, i2 = 0, i3 = 0;
 			for (; i < body.Length; i++)
 			{
@@ -358,7 +358,7 @@ namespace TravelingSalesManWindow
 	   public override double valueComparedTo(Bodypart city)
 	   {
 		 City c = (City) city;
-		 return System.Math.Sqrt((double)((x - c.x) * (x - c.x) + (y - c.y) * (y - c.y)));
+		 return System.Math.Sqrt((x - c.x) * (x - c.x) + (y - c.y) * (y - c.y));
 	   }
        
 

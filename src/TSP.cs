@@ -50,7 +50,7 @@ namespace TravelingSalesManWindow {
 			this.mutationProb = mutationProb;
 			// Every tour starts as a clone of one individual built from the city order in the
 			// file.
-			Individual indiv = new Individual((Bodypart[])cities, limit);
+			Individual indiv = new Individual(cities, limit);
 			for (int i = 0; i < numOfInd; i++) {
 					population.Add(indiv.Clone());
 			}
@@ -157,7 +157,7 @@ namespace TravelingSalesManWindow {
 			form2.Running = true;
 			Pause = false;
 			tspThread =	new SupportClass.ThreadClass(new ThreadStart( tsp.Run));
-			tspThread.Priority = (ThreadPriority)(ThreadPriority.Lowest);
+			tspThread.Priority = ThreadPriority.Lowest;
 			tspThread.Start();
 		}
 
@@ -227,8 +227,8 @@ namespace TravelingSalesManWindow {
 			// 2500 ms.
 			partTimeD = partTime/10000.0;
 			double sinceTimeD = sinceTime/10000.0;
-			String tmpStr = partTimeD.ToString();;
-			String tmpStr2 = sinceTimeD.ToString();;
+			String tmpStr = partTimeD.ToString();
+			String tmpStr2 = sinceTimeD.ToString();
 			form2.ListBoxThread = "Iter: "+iterIndex+ " Pop: "+population.Count+" TSP: "+ bestSoFarInd.Value+"  ms: "+tmpStr2+"/"+ tmpStr;
 			form2.IterTextSet = iterIndex.ToString();
 
@@ -270,10 +270,10 @@ namespace TravelingSalesManWindow {
 			try {
 				FileStream fs = new FileStream(TSPstore, FileMode.Create);
 				BinaryWriter bw = new BinaryWriter( fs );
-				bw.Write((iterIndex));
+				bw.Write(iterIndex);
 				bw.Write(mutationProb);
-				bw.Write((population.Count));
-				bw.Write((bestSoFarInd.Body.Length));
+				bw.Write(population.Count);
+				bw.Write(bestSoFarInd.Body.Length);
 				bestSoFarInd.store(bw);
 				for (int i = 0; i < population.Count; ++i)
 					((Individual)population[i]).store(bw);
@@ -323,14 +323,11 @@ namespace TravelingSalesManWindow {
 		}
 
 		private Individual[] selectCrossOvers() {
-			int num = population.Count*MATING_PART/100;			
-			Individual[] inds;
 			// At least two tours are sampled so that a first and a second best always exist; with
 			// 50 tours, 10 percent gives 5, and with 15 tours the floor of 1.5 is raised to 2.
 			double coefCrossOver = Math.Max(Math.Floor(population.Count*MATING_PART/100.0),	2);
 			int toCrossOvers = (int)coefCrossOver;
-			inds = getIndividuals(toCrossOvers);
-			inds = (getIndividuals(Math.Max((int)Math.Floor(population.Count*MATING_PART/100.0),2)));
+			Individual[] inds = getIndividuals(toCrossOvers);
 			
 			int firstMax = 0;
 			int secondMax = 1;
@@ -433,8 +430,8 @@ namespace TravelingSalesManWindow {
 					foreach (City onlyCity in tsp.Best.Body)
 						setCitySize(onlyCity);
 				try	{
-					// 10,000,000 ticks is a one-second pause before the thread starts.
-					System.Threading.Thread.Sleep(new TimeSpan(10000000));
+					// A one-second pause before the thread starts.
+					System.Threading.Thread.Sleep(new TimeSpan(TimeSpan.TicksPerSecond));
 				}catch (Exception e){
       		     Console.WriteLine("Exception {0}" , e.Message.GetTypeCode());
 				}
@@ -457,9 +454,8 @@ namespace TravelingSalesManWindow {
 				string toParseNo = "1";
 				string toParseX = toParseNo;
 				string toParseY = toParseX;
-				int zero=0;
-				TSPGraphic.maxCitysizeY = zero;
-				TSPGraphic.maxCitysizeX =  zero;
+				TSPGraphic.maxCitysizeY = 0;
+				TSPGraphic.maxCitysizeX =  0;
 				// Reading stops at a line whose number is "0" or "EOF". A file that lacks one
 				// makes ReadLine return null and throws, and the outer catch reports it.
 				while ( (toParseX!="0") && (toParseY!="0")  ) {
@@ -535,11 +531,10 @@ namespace TravelingSalesManWindow {
 
 				form1.ListBox( "Allocate "+vec.Count+"Cities ");
 
-				int intmutationProb = int.Parse(args[3]);
-				double mutationProb = intmutationProb;
+				double mutationProb = int.Parse(args[3]);
 				tsp = new TSP(cities, int.Parse(args[1]), int.Parse(args[2]), mutationProb / 1000.0);
 				try	{
-					System.Threading.Thread.Sleep(new TimeSpan(10000000));
+					System.Threading.Thread.Sleep(new TimeSpan(TimeSpan.TicksPerSecond));
 				}catch (Exception e){
 					form1.ListBox( "Exception "+e.Message.GetTypeCode());
 				}

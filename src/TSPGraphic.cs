@@ -102,8 +102,8 @@ namespace TravelingSalesManWindow
 
 
             System.Console.WriteLine("sizeX={0}  sizeY={1}  sizeW={2}", xSize, ySize, sizeW);
-			minCitysizeXf = (int)minCitysizeX;
-			minCitysizeYf = (int)minCitysizeY;
+			minCitysizeXf = minCitysizeX;
+			minCitysizeYf = minCitysizeY;
 
 			CitysizeXdiff = maxCitysizeX - minCitysizeXf;
 			CitysizeYdiff = maxCitysizeY - minCitysizeYf;
@@ -152,9 +152,7 @@ namespace TravelingSalesManWindow
               // Must run before the pens are used, because the end of this method disposes the pens
               // from the previous call.
               InitDrawing();
-              System.Drawing.Color myColor0 = System.Drawing.Color.Black;
-
-              formGraphics.Clear(myColor0);
+              formGraphics.Clear(System.Drawing.Color.Black);
 
               formGraphics.DrawString("Red   = Given city number", drawFont, drawBrushRed, 10, 10);
               formGraphics.DrawString("White = Calculaded way   www.melbetro.com", drawFont, drawBrush, 200, 10);
@@ -198,15 +196,14 @@ namespace TravelingSalesManWindow
                           if (i == maxlength)
                               j = 0;
 
-                          formGraphics.DrawEllipse(myPenRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs - cityDiameter / 2, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs - cityDiameter / 2, cityDiameter, cityDiameter);
-                          formGraphics.DrawLine(myPenAnyColour, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs, ((float)cities[j].x - minCitysizeXf) * multplySizef + offs, ((float)cities[j].y - minCitysizeYf) * multplySizef + offs);
+                          formGraphics.DrawEllipse(myPenRed, (cities[i].x - minCitysizeXf) * multplySizef + offs - cityDiameter / 2, (cities[i].y - minCitysizeYf) * multplySizef + offs - cityDiameter / 2, cityDiameter, cityDiameter);
+                          formGraphics.DrawLine(myPenAnyColour, (cities[i].x - minCitysizeXf) * multplySizef + offs, (cities[i].y - minCitysizeYf) * multplySizef + offs, (cities[j].x - minCitysizeXf) * multplySizef + offs, (cities[j].y - minCitysizeYf) * multplySizef + offs);
 
                           sList = cities[i].no.ToString();
-                          formGraphics.DrawString(sList, drawFont, drawBrushRed, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
+                          formGraphics.DrawString(sList, drawFont, drawBrushRed, (cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter, (cities[i].y - minCitysizeYf) * multplySizef + offs);
 
 
-                          sList = null;
-                          sList = sList + (i + 1).ToString();
+                          sList = (i + 1).ToString();
                           // City numbers above 9 take more width, so the position label is moved
                           // further right.
                           int multi = 2;
@@ -214,7 +211,7 @@ namespace TravelingSalesManWindow
                               multi = 3;
 
 
-                          formGraphics.DrawString(sList, drawFont, drawBrush, ((float)cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter * multi, ((float)cities[i].y - minCitysizeYf) * multplySizef + offs);
+                          formGraphics.DrawString(sList, drawFont, drawBrush, (cities[i].x - minCitysizeXf) * multplySizef + offs + cityDiameter * multi, (cities[i].y - minCitysizeYf) * multplySizef + offs);
 
                       }
 
